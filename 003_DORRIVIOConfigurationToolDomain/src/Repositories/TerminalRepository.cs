@@ -1,0 +1,38 @@
+using DORRIVIO.ConfigurationTool.Domain.Serialization;
+using DORRIVIO.ConfigurationTool.Domain.Entities;
+
+namespace DORRIVIO.ConfigurationTool.Domain.Repositories
+{
+    public partial class TerminalRepository : IRepository<Terminal>
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="TerminalRepository" /> class.
+        /// </summary>
+        /// <param name="proxy">The proxy.</param>
+        public TerminalRepository(IProxy proxy)
+        {
+            // The proxy is stored without checks; a null one only fails when Delete calls into it.
+            Proxy = proxy;
+        }
+
+        #region IRepository<Terminal> Members
+
+        /// <summary>
+        /// Gets or sets the proxy.
+        /// </summary>
+        /// <value>The proxy.</value>
+        public IProxy Proxy { get; set; }
+
+        /// <summary>
+        /// Deletes the specified entity.
+        /// </summary>
+        /// <param name="entity">The entity.</param>
+        public void Delete(Terminal entity)
+        {
+            // Deletion is handed entirely to the proxy; this class keeps no state of its own.
+            Proxy.DeleteTerminal(entity);
+        }
+
+        #endregion
+    }
+}
