@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO.Ports;
 using System.Threading;
+using DORRIVIO.ConfigurationTool.Domain.ValidationRules;
 
 namespace DORRIVIO.ConfigurationTool.Domain.Comms {
     public class CommSerial : IDataErrorInfo, INotifyPropertyChanged, IDisposable {
@@ -206,34 +207,7 @@ namespace DORRIVIO.ConfigurationTool.Domain.Comms {
         }
 
         private bool ValidatePort() {
-            // Checking the first 3 chars should be enough to verify
-            // at least a prequalified port for use
-            if (this.Port == null || this.Port.Length < 4) {
-                return false;
-            } else {
-                // The prefix check is case-sensitive, so "com5" fails; the length check above
-                // requires at least one character after "COM".
-                if (this.Port.Substring(0, 3) != "COM") {
-                    return false;
-                }
-            }
-
-            // Spaces are rejected here because int.TryParse would otherwise accept "COM 5" by
-            // skipping leading whitespace.
-            if (this.Port.Contains(" ")) {
-                return false;
-            }
-
-            // ensure it isn't COM 0 but is COM 1 - 255
-            int portNumber;
-            // Everything after "COM" must parse as an int; "COMx" fails, and "COM-1" parses but is
-            // rejected by the range check.
-            if (!int.TryParse(this.Port.Substring(3), out portNumber)) {
-                return false;
-            } else {
-                // Accepts COM1 to COM255 only: "COM0" and "COM256" fail, "COM12" passes.
-                return portNumber > 0 && portNumber < 256 ? true : false;
-            }
+            return CommSerialRules.ValidatePort(this.Port);
         }
         #endregion
     }

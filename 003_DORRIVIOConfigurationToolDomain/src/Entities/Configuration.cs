@@ -80,6 +80,14 @@ namespace DORRIVIO.ConfigurationTool.Domain.Entities
 
         #region IDataErrorInfo Members
 
+        /// <summary>
+        /// No object-level error: each column reports its own through the indexer.
+        /// </summary>
+        public string Error
+        {
+            get { return String.Empty; }
+        }
+
         public string this[string columnName]
         {
             get 

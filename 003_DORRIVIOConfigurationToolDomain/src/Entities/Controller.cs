@@ -331,6 +331,14 @@ namespace DORRIVIO.ConfigurationTool.Domain.Entities
         }
 
         /// <summary>
+        /// No object-level error: each column reports its own through the indexer.
+        /// </summary>
+        public string Error
+        {
+            get { return String.Empty; }
+        }
+
+        /// <summary>
         /// IDataErrorInfo lookup: returns the error text for a column, or an empty string when it
         /// is valid.
         /// </summary>

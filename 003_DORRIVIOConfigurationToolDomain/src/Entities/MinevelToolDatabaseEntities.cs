@@ -1,5 +1,13 @@
+using System.Data.Metadata.Edm;
 using System.Data.Objects;
+using System.Data.Objects.DataClasses;
 using System.Data.EntityClient;
+using DORRIVIO.ConfigurationTool.Domain.Entities;
+
+// The model's relationships, which the entities' navigation properties name.
+[assembly: EdmSchema()]
+[assembly: EdmRelationship("MinevelToolDatabaseModel", "FK_BoardConfigurations_Controllers", "BoardConfiguration", RelationshipMultiplicity.One, typeof(BoardConfiguration), "Controller", RelationshipMultiplicity.Many, typeof(Controller))]
+[assembly: EdmRelationship("MinevelToolDatabaseModel", "FK_Controllers_Terminals", "Controller", RelationshipMultiplicity.One, typeof(Controller), "Terminal", RelationshipMultiplicity.Many, typeof(Terminal))]
 
 namespace DORRIVIO.ConfigurationTool.Domain.Entities
 {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using DORRIVIO.ConfigurationTool.Domain.Serialization;
 using DORRIVIO.ConfigurationTool.Domain.Entities;
 
@@ -11,7 +13,7 @@ namespace DORRIVIO.ConfigurationTool.Domain.Repositories
         /// <param name="proxy">The proxy.</param>
         public ControllerRepository(IProxy proxy)
         {
-            // The proxy is stored without checks; a null one only fails when Delete calls into it.
+            // The proxy is stored without checks; a null one only fails on the first call.
             Proxy = proxy;
         }
 
@@ -22,6 +24,27 @@ namespace DORRIVIO.ConfigurationTool.Domain.Repositories
         /// </summary>
         /// <value>The proxy.</value>
         public IProxy Proxy { get; set; }
+
+        /// <summary>
+        /// Gets all.
+        /// </summary>
+        /// <returns></returns>
+        public IEnumerable<Controller> GetAll()
+        {
+            // Controllers are stored with their boards, so they are read from the proxy's board
+            // configurations.
+            return Proxy.GetBoardConfigurations().SelectMany(b => b.Controllers);
+        }
+
+        /// <summary>
+        /// Saves the specified entity.
+        /// </summary>
+        /// <param name="entity">The entity.</param>
+        public void Save(Controller entity)
+        {
+            // A controller is stored with its board.
+            Proxy.SaveBoardConfiguration(entity.BoardConfiguration);
+        }
 
         /// <summary>
         /// Deletes the specified entity.
