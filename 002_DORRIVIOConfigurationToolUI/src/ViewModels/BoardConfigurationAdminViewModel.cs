@@ -232,7 +232,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
          if (BoardConfigurationSelected != null)
          {
             // The selected configuration is passed as the sender, not this view model.
-            BoardConfigurationSelected(SelectedBoardConfiguration, EventArgs.Empty);
+            BoardConfigurationSelected(SelectedBoardConfiguration, System.EventArgs.Empty);
          }
       }
    }

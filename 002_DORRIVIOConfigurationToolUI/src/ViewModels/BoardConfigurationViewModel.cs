@@ -10,8 +10,6 @@ using DORRIVIO.ConfigurationTool.Domain.Entities;
 using DORRIVIO.ConfigurationTool.Domain.Repositories;
 using DORRIVIO.ConfigurationTool.UI.Commands;
 using DORRIVIO.ConfigurationTool.Domain.ValidationRules;
-using DORRIVIO.ConfigurationTool.Domain.Helpers;
-using DORRIVIO.ConfigurationTool.UI.Infrastructure;
 using DORRIVIO.ConfigurationTool.Infrastructure.Loggers;
 using DORRIVIO.ConfigurationTool.Domain.Enums;
 
@@ -526,7 +524,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         {
             // Handlers run synchronously, so the key list is read again from
             // SelectedTerminal.Keyboard after they return.
-            KeyboardMappingOpened(this, new EventArgs());
+            KeyboardMappingOpened(this, new System.EventArgs());
             SetSelectedTerminalKeyboard();
         }
 

@@ -5,10 +5,7 @@ using DORRIVIO.ConfigurationTool.Domain.Exceptions;
 using DORRIVIO.ConfigurationTool.Domain.Protocols;
 using DORRIVIO.ConfigurationTool.Domain.Repositories;
 using DORRIVIO.ConfigurationTool.Domain.ValidationRules;
-using DORRIVIO.ConfigurationTool.Infrastructure.Exports;
 using DORRIVIO.ConfigurationTool.Infrastructure.Loggers;
-using DORRIVIO.ConfigurationTool.Infrastructure.Resources;
-using DORRIVIO.ConfigurationTool.Infrastructure.Utils;
 using DORRIVIO.ConfigurationTool.UI.Commands;
 using DORRIVIO.ConfigurationTool.UI.Properties;
 using DORRIVIO.ConfigurationTool.UI.Views;
@@ -435,13 +432,13 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         private void ConnectionSettings()
         {
             if (this.ConnectionSettingsOpened != null)
-                ConnectionSettingsOpened(this, EventArgs.Empty);
+                ConnectionSettingsOpened(this, System.EventArgs.Empty);
         }
 
         private void LoadConfiguration()
         {
             if (this.ConfigurationLoaded != null)
-                ConfigurationLoaded(this, EventArgs.Empty);
+                ConfigurationLoaded(this, System.EventArgs.Empty);
         }
 
         private void GetConfiguration()
@@ -550,10 +547,56 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
 
         private void SendKeyboardLayout()
         {
+            this.processingThread = new Thread(() =>
+            {
+                try
+                {
+                    Logger.LogInfo("Sending Keyboard Layout.");
+                    protocol.Port = commSerial.Port;
+                    this.SendingResult = SendingResult.None;
+
+                    BoardConfiguration config = null;
+                    dispatcher.Invoke((Action)(() => { config = SelectedBoardConfiguration; }));
+                    protocol.SendKeyboardLayout(config);
+
+                    DisplaySuccessfulMessage();
+                }
+                catch (Exception ex)
+                {
+                    DisplayErrorMessage(ex);
+                }
+            });
+            this.processingThread.Start();
         }
 
         private void GetKeyboardLayout()
         {
+            this.processingThread = new Thread(() =>
+            {
+                try
+                {
+                    Logger.LogInfo("Getting Keyboard Layout.");
+                    protocol.Port = commSerial.Port;
+                    this.SendingResult = SendingResult.None;
+
+                    BoardConfiguration config = null;
+                    dispatcher.Invoke((Action)(() => { config = SelectedBoardConfiguration; }));
+                    protocol.GetKeyboardLayout(config);
+
+                    DisplaySuccessfulMessage();
+
+                    // The configuration with the board's keyboards is selected, then stored and
+                    // committed, as GetConfiguration does.
+                    this.SelectedBoardConfiguration = this.protocol.GetLastGottenConfiguration();
+                    this.boardConfigurationRepository.Save(this.SelectedBoardConfiguration);
+                    this.boardConfigurationRepository.Proxy.SaveChanges();
+                }
+                catch (Exception ex)
+                {
+                    DisplayErrorMessage(ex);
+                }
+            });
+            this.processingThread.Start();
         }
 
         private void GetMaxTerminalQuantityAllowed()
@@ -602,14 +645,14 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             this.protocol.Disconnected += ProtocolDisconnected;
         }
 
-        private void ProtocolConnecting(object sender, EventArgs e)
+        private void ProtocolConnecting(object sender, System.EventArgs e)
         {
             this.IsConnected = false;
             this.SendingStatusMessage = "Connecting...";
             Logger.LogInfo(string.Format("Connecting to port: {0}", CommSerial.Port));
         }
 
-        private void ProtocolConnected(object sender, EventArgs e)
+        private void ProtocolConnected(object sender, System.EventArgs e)
         {
             this.IsConnected = true;
             // This holds the thread that raised the event for two seconds before the status
@@ -619,7 +662,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             Logger.LogInfo("Connected");
         }
 
-        private void ProtocolDisconnecting(object sender, EventArgs e)
+        private void ProtocolDisconnecting(object sender, System.EventArgs e)
         {
             // IsConnected stays true while disconnecting so that Cancel remains enabled until
             // Disconnected arrives.

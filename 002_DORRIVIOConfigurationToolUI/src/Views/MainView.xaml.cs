@@ -24,7 +24,7 @@ namespace DORRIVIO.ConfigurationTool.UI.Views
             mainViewModel.ConfigurationLoaded += MainViewModelConfigurationLoaded;
         }
 
-        private void MainViewModelConnectionSettingsOpened(object sender, EventArgs e)
+        private void MainViewModelConnectionSettingsOpened(object sender, System.EventArgs e)
         {         
             // NavigationService is null unless this page is hosted in a frame or navigation
             // window.
@@ -32,7 +32,7 @@ namespace DORRIVIO.ConfigurationTool.UI.Views
                 new ConfigurationRepository(new ProxyEF()))));
         }
 
-        private void MainViewModelConfigurationLoaded(object sender, EventArgs e)
+        private void MainViewModelConfigurationLoaded(object sender, System.EventArgs e)
         {
             var boardConfigurationAdminViewModel =
                 new BoardConfigurationAdminViewModel(new BoardConfigurationRepository(new ProxyEF()));
@@ -42,7 +42,7 @@ namespace DORRIVIO.ConfigurationTool.UI.Views
             NavigationService.Navigate(new BoardConfigurationAdminView(boardConfigurationAdminViewModel));
         }
 
-        private void ViewModelBoardConfigurationSelected(object sender, EventArgs e)
+        private void ViewModelBoardConfigurationSelected(object sender, System.EventArgs e)
         {
             // The event passes the chosen configuration as sender; any other sender is ignored.
             var boardConfiguration = sender as BoardConfiguration;
