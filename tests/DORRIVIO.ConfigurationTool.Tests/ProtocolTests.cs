@@ -158,12 +158,16 @@ namespace DORRIVIO.ConfigurationTool.Tests
         }
 
         [Fact]
-        public void A_NAK_fails_the_send()
+        public void A_NAK_fails_a_send_and_a_question()
         {
             var sending = Task.Run(() => protocol.SendConfiguration(BoardJobTests.Sample()));
             AnswerNextFrame(0x15);
-
             var ex = Assert.Throws<IOException>(() => sending.GetAwaiter().GetResult());
+            Assert.Contains("NAK", ex.Message);
+
+            var asking = Task.Run(() => protocol.GetMaxTerminalQuantityAllowed());
+            AnswerNextFrame(0x15);
+            ex = Assert.Throws<IOException>(() => asking.GetAwaiter().GetResult());
             Assert.Contains("NAK", ex.Message);
         }
 
@@ -193,6 +197,41 @@ namespace DORRIVIO.ConfigurationTool.Tests
             Assert.Equal(new[] { "Connecting", "Connected", "Disconnecting", "Disconnected" }, events);
             Assert.Equal(ProtocolCommand.GetMaxTerminalQuantityAllowed, disconnected.ProtocolCommand);
             Assert.Same(ex, disconnected.Exception);
+        }
+    }
+}
+
+namespace DORRIVIO.ConfigurationTool.Tests
+{
+    /// <summary>
+    /// What MainViewModel.GetConfiguration does with a reply that is not a good configuration.
+    /// </summary>
+    public class ReplyTests
+    {
+        private readonly MinevelProtocol protocol = new MinevelProtocol();
+
+        [Theory]
+        [InlineData(new byte[] { 0x15, 0, 0 }, "NAK")]
+        [InlineData(new byte[] { 0, 0, 0 }, "nothing")]
+        [InlineData(new byte[] { 0x41, 0x42, 0 }, "unknown bytes: 65 66")]
+        public void CheckResponse_says_what_came_back(byte[] response, string text)
+        {
+            Assert.Contains(text, protocol.CheckResponse(response));
+        }
+
+        [Theory]
+        [InlineData("1,DORRIVIO2,COM1,9600,8,None,One")]
+        [InlineData("1,DORRIVIO2,COM1,fast,8,None,One,1:1:0")]
+        public void A_configuration_that_is_not_well_formed_fails(string payload)
+        {
+            var frame = new List<byte> { 2, (byte)'C' };
+            frame.AddRange(System.Text.Encoding.ASCII.GetBytes(payload));
+            frame.Add(3);
+            frame.Add(frame.Skip(1).Aggregate((byte)0, (crc, b) => (byte)(crc ^ b)));
+            frame.Add(4);
+
+            var ex = Assert.Throws<IOException>(() => protocol.GetBoardConfiguration(frame.ToArray()));
+            Assert.Contains("not well formed", ex.Message);
         }
     }
 }

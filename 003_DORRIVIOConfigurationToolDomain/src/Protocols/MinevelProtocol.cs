@@ -207,7 +207,7 @@ namespace DORRIVIO.ConfigurationTool.Domain.Protocols
 
 		/// <summary>
 		/// Walks ProtocolState over the bytes up to EOT, checks the CRC and the command, and returns
-		/// the DATA text. Bytes after EOT are not read.
+		/// the DATA text. A NAK before the frame fails it; bytes after EOT are not read.
 		/// </summary>
 		private static string ReadFrame(IEnumerable<byte> bytes, ProtocolCommand command)
 		{
@@ -223,6 +223,11 @@ namespace DORRIVIO.ConfigurationTool.Domain.Protocols
 					switch (state)
 					{
 						case ProtocolState.Stx:
+							if (b == Nak)
+							{
+								throw new IOException("The board answered NAK to " + command);
+							}
+
 							state = b == Stx ? ProtocolState.Etx : ProtocolState.Stx;
 							break;
 						case ProtocolState.Etx:
