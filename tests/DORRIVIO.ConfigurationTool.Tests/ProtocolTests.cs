@@ -100,6 +100,7 @@ namespace DORRIVIO.ConfigurationTool.Tests
             Assert.Equal(2, protocol.MaxTerminalQuantityAllowed);
 
             protocol.SendConfiguration(Sample());
+            Assert.Equal(0, protocol.MaxTerminalQuantityAllowed);
             protocol.GetMaxTerminalQuantityAllowed();
             Assert.Equal(7, protocol.MaxTerminalQuantityAllowed);
         }

@@ -41,7 +41,8 @@ namespace DORRIVIO.ConfigurationTool.Domain.Protocols
 		public int MaxTerminalQuantityAllowed { get; private set; }
 
 		/// <summary>
-		/// Sends the controllers and terminals; the board answers ACK once they are burned.
+		/// Sends the controllers and terminals; the board answers ACK once they are burned, which
+		/// makes the maximum terminal quantity asked before stale (0 until asked again).
 		/// </summary>
 		public void SendConfiguration(BoardConfiguration config)
 		{
@@ -49,6 +50,7 @@ namespace DORRIVIO.ConfigurationTool.Domain.Protocols
 			Exchange(ProtocolCommand.SendConfiguration, string.Join(";", config.Controllers.Select(c =>
 				string.Join(",", c.ControllerId, c.Type, c.Port, c.Baud, c.DataBits, c.Parity, c.StopBits,
 					string.Join("/", c.Terminals.Select(t => t.TerminalId + ":" + t.WiredId + ":" + t.IsAlphaKey))))));
+			MaxTerminalQuantityAllowed = 0;
 		}
 
 		/// <summary>
