@@ -204,15 +204,16 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             // Selects the last item in name order, or null when the list is empty.
             SelectedBoardConfiguration = BoardConfigurations.Count > 0 ? BoardConfigurations.Last() : null;
          }
-         catch
+         catch (Exception ex)
          {
-            // After a failed save, the list is rebuilt from a fresh proxy and the exception is
-            // rethrown so the caller can report it.
+            // After a failed save, the list is rebuilt from a fresh proxy and the error is shown
+            // on this page.
             boardConfigurationRepository.Proxy = new ProxyEF();
             BoardConfigurations = new ObservableCollection<BoardConfiguration>(boardConfigurationRepository.GetAll().OrderBy(o => o.Name));
             SelectedBoardConfiguration = BoardConfigurations.Count > 0 ? BoardConfigurations.Last() : null;
 
-            throw;
+            IsErrorVisible = true;
+            ErrorMessage = ex.Message;
          }
       }
 

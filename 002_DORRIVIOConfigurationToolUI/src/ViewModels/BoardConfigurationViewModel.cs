@@ -299,7 +299,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
 
         private bool CanCancelTerminal { get { return IsTerminalEditing == true; } }
 
-        private bool CanEditKeyboard { get { return true; } }
+        private bool CanEditKeyboard { get { return SelectedTerminal != null; } }
 
         
         /// <summary>
@@ -370,6 +370,8 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             {
                 IsControllerEditing = false;
                 SelectedTerminal = null;
+                // A saved controller is no longer being added, so a later cancel refreshes it.
+                isControllerAdding = false;
             }
         }
 
@@ -401,11 +403,13 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         private void DeleteController()
         {
             // Count and Last are read after Delete, so the new selection is the last controller
-            // left, or null when none remain. Null disables edit, delete and add-terminal.
+            // left, or null when none remain. Null disables edit, delete and add-terminal. The
+            // deleted controller's terminal is no longer selected.
             controllerRepository.Delete(SelectedController);
             SelectedController = SelectedBoardConfiguration.Controllers.Count > 0
                                     ? SelectedBoardConfiguration.Controllers.Last()
                                     : null;
+            SelectedTerminal = null;
         }
 
         /// <summary>
@@ -466,7 +470,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             if(TempAlpha)
             {
                 SelectedController.Terminals.Add(newTerminal);
-                SelectedTerminal = TmpterminalNumeric;
+                SelectedTerminal = newTerminal;
             }
             else
             {

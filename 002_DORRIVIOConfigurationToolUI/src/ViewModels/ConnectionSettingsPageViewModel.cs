@@ -153,20 +153,22 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
 
         private void SelectFirstAvailablePort()
         {
-            // With no ports found, the current port is left unchanged.
-            if (AvailablePorts.Count == 0) return;
+            // With no ports found, the current port is left unchanged. One list is read throughout,
+            // although the timer may replace AvailablePorts meanwhile.
+            ObservableCollection<String> ports = AvailablePorts;
+            if (ports.Count == 0) return;
             Configuration configuration = configurationRepository.GetAll().FirstOrDefault();
             if (configuration != null)
             {
                 // Keeps the stored port if it is still present, otherwise takes the first in
                 // sorted order.
-                CommSerial.Port = AvailablePorts.Contains(configuration.SerialPort)
+                CommSerial.Port = ports.Contains(configuration.SerialPort)
                     ? configuration.SerialPort
-                    : AvailablePorts[0];
+                    : ports[0];
             }
             else
             {
-                CommSerial.Port = AvailablePorts[0];
+                CommSerial.Port = ports[0];
             }
         }
 

@@ -184,9 +184,17 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
 
         #region Properties Commands CanExecute
 
+        /// <summary>
+        /// One worker at a time uses the port: the board commands wait until it has ended.
+        /// </summary>
+        private bool IsProcessing
+        {
+            get { return processingThread != null && processingThread.IsAlive; }
+        }
+
         private bool CanSendConfiguration
         {
-            get { return CommSerialRules.ValidatePort(this.CommSerial.Port) && SelectedBoardConfiguration != null; }
+            get { return CommSerialRules.ValidatePort(this.CommSerial.Port) && SelectedBoardConfiguration != null && !IsProcessing; }
         }
 
         /// <summary>
@@ -210,22 +218,22 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
 
         private bool CanGetConfiguration
         {
-            get { return CommSerialRules.ValidatePort(this.CommSerial.Port); }
+            get { return CommSerialRules.ValidatePort(this.CommSerial.Port) && !IsProcessing; }
         }
 
         private bool CanSendKeyboardLayout
         {
-            get { return CommSerialRules.ValidatePort(this.CommSerial.Port) && SelectedBoardConfiguration != null; }
+            get { return CommSerialRules.ValidatePort(this.CommSerial.Port) && SelectedBoardConfiguration != null && !IsProcessing; }
         }
 
         private bool CanGetKeyboardLayout
         {
-            get { return CommSerialRules.ValidatePort(this.CommSerial.Port); }
+            get { return CommSerialRules.ValidatePort(this.CommSerial.Port) && !IsProcessing; }
         }
 
         private bool CanGetMaxTerminalQuantityAllowed
         {
-            get { return CommSerialRules.ValidatePort(this.CommSerial.Port); }
+            get { return CommSerialRules.ValidatePort(this.CommSerial.Port) && !IsProcessing; }
         }
 
         #endregion
@@ -346,7 +354,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                     //Sending the Keyboad
                     Logger.LogInfo("Sending Keyboard Layout.");
                     this.SendingResult = SendingResult.None;
-                    protocol.SendKeyboardLayout(this.SelectedBoardConfiguration);
+                    protocol.SendKeyboardLayout(config);
 
                     DisplaySuccessfulMessage();
 
@@ -689,25 +697,23 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         private void DisplayErrorMessage(Exception ex)
         {
             string message = string.Empty;
-            // Types are compared exactly, not by inheritance, so a subclass of any listed type, or
-            // any other exception, leaves the message empty; it is only logged and the status is
-            // left untouched.
-            if (ex.GetType() == typeof(TimeoutException))
+            // Types are matched with their subclasses; any other exception is reported as unknown.
+            if (ex is TimeoutException)
             {
                 Logger.LogException(ex);
                 message = "A Timeout occurred waiting for a response.\nThe Configuration has failed. Try again.";
             }
-            else if (ex.GetType() == typeof(UnauthorizedAccessException))
+            else if (ex is UnauthorizedAccessException)
             {
                 Logger.LogException(ex);
                 message = string.Format("Unauthorized Access to Port {0}.\nThe Configuration has failed. Try again.", CommSerial.Port);
             }
-            else if (ex.GetType() == typeof(IOException))
+            else if (ex is IOException)
             {
                 Logger.LogException(ex);
                 message = "The Configuration has failed. Try again.";
             }
-            else if (ex.GetType() == typeof(ValidationException))
+            else if (ex is ValidationException)
             {
                 Logger.LogException(ex);
                 // A null inner exception formats as an empty line, giving "message\n\n\nThe
@@ -715,8 +721,8 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                 message = string.Format("{0}\n{1}\n\nThe Configuration has failed. Try again.", ex.Message,
                     ex.InnerException != null ? ex.InnerException.Message : null);
             }
-            else if (ex.GetType() == typeof(ThreadAbortException)) { }
-            else if (ex.GetType() == typeof(Exception))
+            else if (ex is ThreadAbortException) { }
+            else
             {
                 Logger.LogException(ex);
                 message = "An unknown error has occurred. The Configuration has failed. Try again.";
