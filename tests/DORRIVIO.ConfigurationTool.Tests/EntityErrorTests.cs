@@ -36,8 +36,18 @@ namespace DORRIVIO.ConfigurationTool.Tests
         }
 
         [Fact]
+        public void A_new_controller_reports_its_missing_port()
+        {
+            var controller = new Controller();
+
+            Assert.Equal("The Port must be written correctly", controller["Port"]);
+            Assert.True(controller.HasErrors);
+        }
+
+        [Fact]
         public void BoardConfiguration_needs_a_name()
         {
+            Assert.Equal("The Name can't be empty", new BoardConfiguration()["Name"]);
             var board = BoardConfiguration.CreateBoardConfiguration(Guid.NewGuid(), "Board");
             Assert.False(board.HasErrors);
 
@@ -78,6 +88,8 @@ namespace DORRIVIO.ConfigurationTool.Tests
 
             serialComm.Port = "COM0";
             Assert.Equal("The Port must be written correctly: COM#", serialComm["Port"]);
+            Assert.True(serialComm.HasErrors);
+            Assert.Equal(string.Empty, serialComm["BaudRate"]);
             Assert.True(serialComm.HasErrors);
             Assert.Throws<ArgumentException>(() => serialComm.Connect());
         }

@@ -10,6 +10,7 @@ using DORRIVIO.ConfigurationTool.Domain.Enums;
 using DORRIVIO.ConfigurationTool.Domain.EventArgs;
 using DORRIVIO.ConfigurationTool.Domain.Exceptions;
 using DORRIVIO.ConfigurationTool.Domain.Protocols;
+using Velretor.Framework.DomainModel.Comms;
 using Xunit;
 
 namespace DORRIVIO.ConfigurationTool.Tests
@@ -110,7 +111,7 @@ namespace DORRIVIO.ConfigurationTool.Tests
         {
             byte[] response = RequestConfiguration();
 
-            Assert.Equal(4, response[0]);
+            Assert.Equal(new byte[] { 4 }, response);
             Assert.Equal("", protocol.CheckResponse(response));
         }
     }
@@ -181,6 +182,20 @@ namespace DORRIVIO.ConfigurationTool.Tests
 
             var ex = Assert.Throws<IOException>(() => asking.GetAwaiter().GetResult());
             Assert.Contains("CRC", ex.Message);
+        }
+
+        [Fact]
+        public void SerialComm_reads_and_echoes_only_the_bytes_that_came()
+        {
+            using (var serialComm = new SerialComm { Port = Port, IsEchoEnabled = true })
+            {
+                serialComm.Connect();
+                peer.Write(new byte[] { 65, 66, 67 }, 0, 3);
+
+                Assert.Equal(new byte[] { 65, 66, 67 }, serialComm.Read());
+                Assert.Equal(new[] { 65, 66, 67 }, new[] { peer.ReadByte(), peer.ReadByte(), peer.ReadByte() });
+                Assert.Equal(0, peer.BytesToRead);
+            }
         }
 
         [Fact]

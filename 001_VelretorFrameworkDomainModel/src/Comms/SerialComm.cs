@@ -281,16 +281,14 @@ namespace Velretor.Framework.DomainModel.Comms
               result = "The Port must be written correctly: COM#";
             }
             
+            // Only the Port lookup sets HasErrors; any other column returns an empty message.
+            this.HasErrors = !string.IsNullOrEmpty(result);
             break;
 
           default:
             break;
         }
 
-        // Every lookup overwrites HasErrors, and any column other than "Port" returns an empty
-        // message. So querying another property name sets HasErrors to false, whatever the port
-        // is.
-        this.HasErrors = !string.IsNullOrEmpty(result);
         return result;
       }
     }
@@ -406,17 +404,16 @@ namespace Velretor.Framework.DomainModel.Comms
         throw new NotConnectedException("An error occurred trying to Read");
       }
 
-      // The returned array always has ReadBufferSize elements, regardless of how many bytes
-      // arrived. Positions the read did not fill stay 0.
+      // The returned array holds only the bytes that arrived, at most ReadBufferSize of them.
       var bytesIn = new byte[this.ReadBufferSize];
       // Blocks until at least one byte arrives or ReadTimeout (500 ms by default) expires, which
       // raises TimeoutException.
-      this.serialPort.Read(bytesIn, 0, this.ReadBufferSize);
+      Array.Resize(ref bytesIn, this.serialPort.Read(bytesIn, 0, this.ReadBufferSize));
 
       if (this.IsEchoEnabled)
       {
-        // The whole array is echoed, unfilled zero positions included. With PrintOutput on, the
-        // echo is also printed as a "Write:" line.
+        // The bytes read are echoed. With PrintOutput on, the echo is also printed as a "Write:"
+        // line.
         this.Write(bytesIn);
       }
 

@@ -143,12 +143,12 @@ namespace DORRIVIO.ConfigurationTool.Domain.Comms {
                 throw new Exception("Must be opened before Read");
             }
 
-            // Read the data from the serial port
+            // Read the data from the serial port: only the bytes that arrived are returned
             var inBuffer = new byte[this.serialPort.ReadBufferSize];
             // Reading starts at least 100 ms after the call; the Read below then blocks for up to
             // ReadTimeout (1000 ms) if nothing has arrived.
             Thread.Sleep(100);
-            this.serialPort.Read(inBuffer, 0, this.serialPort.ReadBufferSize);
+            Array.Resize(ref inBuffer, this.serialPort.Read(inBuffer, 0, this.serialPort.ReadBufferSize));
             return inBuffer;
         }
 

@@ -140,8 +140,8 @@ namespace DORRIVIO.ConfigurationTool.Domain.Entities
                 switch (columnName)
                 {
                     case "Name":
-                        // Only a zero-length name is flagged; a name of spaces passes.
-                        if (Name.Length == 0)
+                        // Only a missing or zero-length name is flagged; a name of spaces passes.
+                        if (String.IsNullOrEmpty(Name))
                             resultado = "The Name can't be empty";
                         break;
                     // Columns without a rule are always reported as valid.

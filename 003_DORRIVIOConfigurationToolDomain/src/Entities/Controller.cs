@@ -305,8 +305,8 @@ namespace DORRIVIO.ConfigurationTool.Domain.Entities
         /// </summary>
         private Boolean ValidatePort()
         {
-            //It has to be bigger than 3
-            if (this.Port.Length < 4) 
+            //It has to be set and bigger than 3
+            if (this.Port == null || this.Port.Length < 4) 
                 return false;
 
             //First three characters has to be "COM"
