@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Data;
 using System.Data.Objects;
 using System.Data.Objects.DataClasses;
 using System.Windows;
@@ -268,7 +269,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             get { return SelectedController != null && !SelectedController.HasErrors; }
         }
 
-        private bool CanCancelController { get { return true; } }
+        private bool CanCancelController { get { return SelectedController != null; } }
 
         private bool CanEditController { get { return SelectedController != null; } }
 
@@ -378,12 +379,12 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         private void CancelController()
         {
 
-            // Remove this new Controller model if it's being added yet
-            if (isControllerAdding)
+            // Remove this new Controller model if it's being added yet, or not stored yet
+            if (isControllerAdding || SelectedController.EntityState == EntityState.Added)
             {
-                // A controller added on this screen is only dropped from the collection. An
-                // existing one is reloaded with StoreWins, which overwrites unsaved field edits
-                // with database values.
+                // A controller added on this screen is only dropped from the collection, since the
+                // store has nothing to refresh it from. An existing one is reloaded with StoreWins,
+                // which overwrites unsaved field edits with database values.
                 SelectedBoardConfiguration.Controllers.Remove(SelectedController);
                 isControllerAdding = false;
             }
