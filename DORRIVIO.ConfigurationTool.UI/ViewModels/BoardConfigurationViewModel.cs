@@ -52,7 +52,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             }
         }
 
-        private bool TempAlpha;
+        private bool isAlphaKeyboard;
         
         private Controller selectedController;
         public Controller SelectedController
@@ -447,7 +447,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
 
             // Keyboard is stored as one comma-separated string that SetSelectedTerminalKeyboard
             // splits into keys.
-            Terminal newTerminal = new Terminal()
+            Terminal alphaTerminal = new Terminal()
             {
                 Id = Guid.NewGuid(),
                 TerminalId = terminalId,
@@ -456,9 +456,9 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                 IsAlphaKey = 1
             };
 
-            // This shares TerminalId and WiredId with newTerminal. Only one of the two objects is
+            // This shares TerminalId and WiredId with alphaTerminal. Only one of the two objects is
             // added, so the IDs stay unique.
-            Terminal TmpterminalNumeric = new Terminal()
+            Terminal numericTerminal = new Terminal()
             {
                 Id = Guid.NewGuid(),
                 TerminalId = terminalId,
@@ -467,16 +467,16 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                 IsAlphaKey = 0
             };
             
-            // TempAlpha chooses which of the two layouts is added to the controller.
-            if(TempAlpha)
+            // isAlphaKeyboard chooses which of the two layouts is added to the controller.
+            if(isAlphaKeyboard)
             {
-                SelectedController.Terminals.Add(newTerminal);
-                SelectedTerminal = newTerminal;
+                SelectedController.Terminals.Add(alphaTerminal);
+                SelectedTerminal = alphaTerminal;
             }
             else
             {
-                SelectedController.Terminals.Add(TmpterminalNumeric);
-                SelectedTerminal = TmpterminalNumeric;
+                SelectedController.Terminals.Add(numericTerminal);
+                SelectedTerminal = numericTerminal;
             }
         }
 

@@ -12,7 +12,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
     {
         #region Fields ***************************************************
         #region private ***************************************************
-        private bool TempAlpha;
+        private bool isAlphaKeyboard;
         #endregion private ***************************************************
 
         #region public ****************************************************
@@ -223,9 +223,9 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
 
         private void InitializeKeys()
         {
-            // TempAlpha is never assigned in this class, so it stays false here. keyLength then
+            // isAlphaKeyboard is never assigned in this class, so it stays false here. keyLength then
             // comes out as 20.
-            if (TempAlpha)
+            if (isAlphaKeyboard)
             {
                 this.keyLength = 40;
                 this.Keys = new List<string>() { "1", "2", "3", "4", "5", "6", "7", "8", "9", "0", "Cancel", "Enter", string.Empty };
@@ -241,7 +241,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         {
             this.KeyboardKeys = new List<object>();
 
-            if (TempAlpha)
+            if (isAlphaKeyboard)
             {
                 this.keyLength = 40;
             }
@@ -270,16 +270,16 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                 return;
             }
 
-            var splitedButton = keyboard.Split(',');
+            var splitKeys = keyboard.Split(',');
             var index = 0;
             // Extra entries beyond keyLength are dropped. If there are fewer entries, the
             // remaining slots keep their empty key. For example, "1,2,Y" fills slots 0 to 2 with
             // 1, 2 and Enter.
-            var lenght = splitedButton.Length > this.keyLength ? this.keyLength : splitedButton.Length;
+            var length = splitKeys.Length > this.keyLength ? this.keyLength : splitKeys.Length;
 
-            for (int i = 0; i < lenght; i++)
+            for (int i = 0; i < length; i++)
             {
-                var value = splitedButton[i];
+                var value = splitKeys[i];
 
                 // This reverses the Keyboard getter. Y becomes Enter and N becomes Cancel, and
                 // anything else is copied as is.

@@ -314,9 +314,9 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
 
                 // The limit must be fetched first because CheckAndValidateTerminalQuantity reads
                 // protocol.MaxTerminalQuantityAllowed; on failure the error has already been
-                // reported by ExcecuteProtocolGetMaxTerminalQuantityAllowed, so the thread just
+                // reported by ExecuteProtocolGetMaxTerminalQuantityAllowed, so the thread just
                 // returns.
-                if (!ExcecuteProtocolGetMaxTerminalQuantityAllowed())
+                if (!ExecuteProtocolGetMaxTerminalQuantityAllowed())
                 {
                     return;
                 }
@@ -613,7 +613,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             {
                 // This runs on a named background thread; the result is only shown as the status
                 // message and left in protocol.MaxTerminalQuantityAllowed.
-                ExcecuteProtocolGetMaxTerminalQuantityAllowed();
+                ExecuteProtocolGetMaxTerminalQuantityAllowed();
             })
             { IsBackground = true, Name = "GettingMaximumTerminalQuantityAllowed" };
             this.processingThread.Start();
@@ -760,9 +760,9 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             Logger.LogInfo(this.SendingStatusMessage);
         }
 
-        #region Auxilary Methods
+        #region Auxiliary Methods
 
-        private bool ExcecuteProtocolGetMaxTerminalQuantityAllowed()
+        private bool ExecuteProtocolGetMaxTerminalQuantityAllowed()
         {
             try
             {
@@ -804,15 +804,15 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                 return true;
             }
 
-            bool isExcceeded = false;
+            bool isExceeded = false;
             this.dispatcher.Invoke((Action)(() =>
             {
                 // The count is the total number of terminals over all controllers, e.g.
                 // controllers with 3 and 4 terminals give 7, which exceeds a limit of 6.
                 // CanSendConfiguration guarantees a selection exists.
-                isExcceeded = SelectedBoardConfiguration.Controllers.Sum(s => s.Terminals.Count) > protocol.MaxTerminalQuantityAllowed;
+                isExceeded = SelectedBoardConfiguration.Controllers.Sum(s => s.Terminals.Count) > protocol.MaxTerminalQuantityAllowed;
             }));
-            if (isExcceeded)
+            if (isExceeded)
             {
                 // The result defaults to No; any other answer from the dialog continues the send.
                 MessageBoxResult result = MessageBoxResult.No;
