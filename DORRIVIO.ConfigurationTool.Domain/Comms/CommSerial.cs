@@ -195,8 +195,8 @@ namespace DORRIVIO.ConfigurationTool.Domain.Comms {
         /// </summary>
         private void InitializeSerialPort() {
             this.serialPort.ReadTimeout = 1000;
-            // -1 is SerialPort.InfiniteTimeout, so Write blocks until the data is sent.
-            this.serialPort.WriteTimeout = -1;
+            // Write blocks until the data is sent.
+            this.serialPort.WriteTimeout = SerialPort.InfiniteTimeout;
             this.serialPort.DtrEnable = false;
             this.serialPort.RtsEnable = false;
             this.serialPort.Handshake = Handshake.None;

@@ -287,8 +287,8 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                 // SelectedBoardConfiguration is not null-checked, because the constructor throws
                 // rather than leave it null.
                 return SelectedController != null &&
-                        SelectedBoardConfiguration.Controllers.Sum(s => s.Terminals.Count) < 12 &&
-                        SelectedController.Terminals.Count < 12;
+                        SelectedBoardConfiguration.Controllers.Sum(s => s.Terminals.Count) < TerminalRules.MaxTerminalsQuantityAllowed &&
+                        SelectedController.Terminals.Count < TerminalRules.MaxTerminalsQuantityAllowed;
             }
         }
 
@@ -432,8 +432,8 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         private void AddTerminal()
         {
             // Abort if all ids could be used
-            if (SelectedBoardConfiguration.Controllers.Sum(s => s.Terminals.Count) >= 12 ||
-                    SelectedController.Terminals.Count >= 12)
+            if (SelectedBoardConfiguration.Controllers.Sum(s => s.Terminals.Count) >= TerminalRules.MaxTerminalsQuantityAllowed ||
+                    SelectedController.Terminals.Count >= TerminalRules.MaxTerminalsQuantityAllowed)
                 return;
 
             // Both lists are sorted, so this takes the lowest free terminal ID on the board and

@@ -491,8 +491,8 @@ namespace Velretor.Framework.DomainModel.Comms
     {
       // Default comm values: probably won't be touched 
       this.serialPort.ReadTimeout = 500; // 500ms
-      // -1 is SerialPort.InfiniteTimeout: Write blocks until all data has been sent.
-      this.serialPort.WriteTimeout = -1; // Infinite
+      // Write blocks until all data has been sent.
+      this.serialPort.WriteTimeout = SerialPort.InfiniteTimeout;
       this.serialPort.DtrEnable = false;
       this.serialPort.RtsEnable = false;
       this.serialPort.Handshake = Handshake.None;
