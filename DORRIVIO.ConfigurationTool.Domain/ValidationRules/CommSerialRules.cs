@@ -30,7 +30,7 @@ namespace DORRIVIO.ConfigurationTool.Domain.ValidationRules {
                 return false;
             } else {
                 // Accepts COM1 to COM255 only: "COM0" and "COM256" fail, "COM12" passes.
-                return portNumber > 0 && portNumber < 256 ? true : false;
+                return portNumber > 0 && portNumber < 256;
             }
         }
     }

@@ -127,17 +127,17 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
       /// </summary>
       private bool CanEdit
       {
-         get { return SelectedBoardConfiguration != null ? true : false; }
+         get { return SelectedBoardConfiguration != null; }
       }
 
       private bool CanDelete
       {
-         get { return SelectedBoardConfiguration != null ? true : false; }
+         get { return SelectedBoardConfiguration != null; }
       }
 
       private bool CanAccept
       {
-         get { return SelectedBoardConfiguration != null ? true : false; }
+         get { return SelectedBoardConfiguration != null; }
       }
 
       private bool CanHideErrorMessage

@@ -288,9 +288,8 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         /// </summary>
         private static string GetBoardConfigurationString(IBoardConfiguration boardConfiguration)
         {
-            IBoardConfiguration config = boardConfiguration;
-            List<string> lines = new List<string>() { string.Format("# of Controllers: {0}", config.Controllers.Count) };
-            foreach (var controller in config.Controllers)
+            List<string> lines = new List<string>() { string.Format("# of Controllers: {0}", boardConfiguration.Controllers.Count) };
+            foreach (var controller in boardConfiguration.Controllers)
             {
                 lines.Add(string.Format("Controller Id: {0}", controller.ControllerId));
                 lines.Add(string.Format("\tType: {0}", controller.Type));
@@ -346,7 +345,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                     BoardConfiguration config = null;
                     // SelectedBoardConfiguration is read on the dispatcher thread, which owns the
                     // bound property, rather than on this worker.
-                    dispatcher.Invoke((Action)(() => { config = SelectedBoardConfiguration; }));
+                    dispatcher.Invoke(() => { config = SelectedBoardConfiguration; });
                     protocol.SendConfiguration(config);
 
                     DisplaySuccessfulMessage();
@@ -539,12 +538,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                         }
                     }
                 }
-                catch (TimeoutException ex1) { DisplayErrorMessage(ex1); }
-                catch (UnauthorizedAccessException ex2) { DisplayErrorMessage(ex2); }
-                catch (IOException ex3) { DisplayErrorMessage(ex3); }
-                catch (ValidationException ex4) { DisplayErrorMessage(ex4); }
-                catch (ThreadAbortException ex5) { DisplayErrorMessage(ex5); }
-                catch (Exception ex6) { DisplayErrorMessage(ex6); }
+                catch (Exception ex) { DisplayErrorMessage(ex); }
                 finally
                 {
                     this.DisconnectCommSerial();
@@ -564,7 +558,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                     this.SendingResult = SendingResult.None;
 
                     BoardConfiguration config = null;
-                    dispatcher.Invoke((Action)(() => { config = SelectedBoardConfiguration; }));
+                    dispatcher.Invoke(() => { config = SelectedBoardConfiguration; });
                     protocol.SendKeyboardLayout(config);
 
                     DisplaySuccessfulMessage();
@@ -588,7 +582,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
                     this.SendingResult = SendingResult.None;
 
                     BoardConfiguration config = null;
-                    dispatcher.Invoke((Action)(() => { config = SelectedBoardConfiguration; }));
+                    dispatcher.Invoke(() => { config = SelectedBoardConfiguration; });
                     protocol.GetKeyboardLayout(config);
 
                     DisplaySuccessfulMessage();
@@ -795,33 +789,33 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             // comparing terminal counts.
             if (protocol.MaxTerminalQuantityAllowed == 2)
             {
-                this.dispatcher.Invoke((Action)(() =>
+                this.dispatcher.Invoke(() =>
                 {
                     MessageBox.Show("The Board has no Configuration burned, therefore the Maximum number of Terminals allowed for this Board is not available.\n" +
                         "Once the Maximum number becomes available, the difference will not be configured by the Board.",
                                 "DORRIVIO Configuration Tool", MessageBoxButton.OK, MessageBoxImage.Information);
-                }));
+                });
                 return true;
             }
 
             bool isExceeded = false;
-            this.dispatcher.Invoke((Action)(() =>
+            this.dispatcher.Invoke(() =>
             {
                 // The count is the total number of terminals over all controllers, e.g.
                 // controllers with 3 and 4 terminals give 7, which exceeds a limit of 6.
                 // CanSendConfiguration guarantees a selection exists.
                 isExceeded = SelectedBoardConfiguration.Controllers.Sum(s => s.Terminals.Count) > protocol.MaxTerminalQuantityAllowed;
-            }));
+            });
             if (isExceeded)
             {
                 // The result defaults to No; any other answer from the dialog continues the send.
                 MessageBoxResult result = MessageBoxResult.No;
-                this.dispatcher.Invoke((Action)(() =>
+                this.dispatcher.Invoke(() =>
                 {
                     result = MessageBox.Show(string.Format("The Maximum number of Terminals allowed for this Board is {0}, and your Configuration exceeds it." +
                         "The difference will not be configured by the Board.\nAre you sure you want to continue?", protocol.MaxTerminalQuantityAllowed),
                     "Maximum exceeded", MessageBoxButton.YesNo, MessageBoxImage.Warning);
-                }));
+                });
                 if (result == MessageBoxResult.No)
                 {
                     return false;
