@@ -248,7 +248,7 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
             this.protocol = minevelProtocol;
             this.configurationRepository = configurationRepository;
             CommSerial = new CommSerial();
-            SelectFirstAvailablePort();
+            SelectStoredPort();
 
             // The last board configuration is restored from the settings; if its id no longer
             // matches a stored one, the setting is reset to Guid.Empty and saved.
@@ -614,11 +614,11 @@ namespace DORRIVIO.ConfigurationTool.UI.ViewModels
         }
 
         /// <summary>
-        /// Despite the method name, this restores the port stored in the first Configuration record
-        /// only if the system still lists it, and clears it otherwise. With no ports or no record,
-        /// the port keeps its CommSerial default. Errors are only logged.
+        /// Restores the port stored in the first Configuration record only if the system still lists
+        /// it, and clears it otherwise. With no ports or no record, the port keeps its CommSerial
+        /// default. Errors are only logged.
         /// </summary>
-        private void SelectFirstAvailablePort()
+        private void SelectStoredPort()
         {
             try
             {
